@@ -7,7 +7,7 @@ namespace Evsanix.Recognition
 {
     /// <summary>
     /// Managed view of one native settings object. Symbologies holds a wrapper for every symbology
-    /// except SC_BC_UNKNOWN, each fetched from that native object.
+    /// except Unknown, each fetched from that native object.
     /// </summary>
     public class BarcodeScannerSettings : IDisposable
     {
@@ -46,9 +46,9 @@ namespace Evsanix.Recognition
             m_symbologies = new Dictionary<BarcodeSymbology, SymbologySettings>();
             foreach (BarcodeSymbology symbology in Global.enumValues<BarcodeSymbology>())
             {
-                // SC_BC_UNKNOWN gets no entry, so looking it up in Symbologies throws
+                // Unknown gets no entry, so looking it up in Symbologies throws
                 // KeyNotFoundException.
-                if (symbology != BarcodeSymbology.SC_BC_UNKNOWN)
+                if (symbology != BarcodeSymbology.Unknown)
                 {
                     m_symbologies.Add(symbology, new SymbologySettings(settings.getSymbologySettings(symbology)));
                 }
@@ -74,7 +74,7 @@ namespace Evsanix.Recognition
             m_symbologies = new Dictionary<BarcodeSymbology, SymbologySettings>();
             foreach (BarcodeSymbology symbology in Global.enumValues<BarcodeSymbology>())
             {
-                if (symbology != BarcodeSymbology.SC_BC_UNKNOWN)
+                if (symbology != BarcodeSymbology.Unknown)
                 {
                     m_symbologies.Add(symbology, new SymbologySettings(settings.getSymbologySettings(symbology)));
                 }
@@ -181,11 +181,11 @@ namespace Evsanix.Recognition
         /// <remarks>Use this method if only a single symbology shall be scanned to avoid false positives.</remarks>
         public void DisableAllSymbologies()
         {
-            // Goes through EnableSymbology one by one and skips SC_BC_UNKNOWN as init does. Enable
+            // Goes through EnableSymbology one by one and skips Unknown as init does. Enable
             // the wanted symbologies after this call, since earlier enables are overwritten.
             foreach (BarcodeSymbology symbology in Global.enumValues<BarcodeSymbology>())
             {
-                if (symbology != BarcodeSymbology.SC_BC_UNKNOWN) {
+                if (symbology != BarcodeSymbology.Unknown) {
                     EnableSymbology(symbology, false);
                 }
             }

@@ -1,0 +1,56 @@
+using System.Collections.Generic;
+using System.Linq;
+using Evsanix.Recognition;
+using Xunit;
+using ZXing;
+using ZXing.Common;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Evsanix.Tests
+{
+    /// <summary>
+    /// Barcode images made with ZXing's encoders, and the pieces a caller of the library brings.
+    /// </summary>
+    public static class Codes
+    {
+        /// <summary>
+        /// A gray image, one byte a pixel, white with the code drawn at (left, top).
+        /// </summary>
+        public static byte[] Gray(BarcodeFormat format, string text, int width, int height, int codeWidth = 0, int codeHeight = 0, int left = 0, int top = 0)
+        {
+            var hints = new Dictionary<EncodeHintType, object> { { EncodeHintType.CHARACTER_SET, "UTF-8" } };
+            var matrix = new MultiFormatWriter().encode(text, format, codeWidth > 0 ? codeWidth : width, codeHeight > 0 ? codeHeight : height, hints);
+            var image = Enumerable.Repeat((byte)255, width * height).ToArray();
+            for (int y = 0; y < matrix.Height; y++)
+                for (int x = 0; x < matrix.Width; x++)
+                    if (matrix[x, y]) image[(top + y) * width + left + x] = 0;
+            return image;
+        }
+
+        public static byte[] Inverted(byte[] gray)
+        {
+            return gray.Select(v => (byte)(255 - v)).ToArray();
+        }
+
+        public static BarcodeScannerSettings Settings(params BarcodeSymbology[] enabled)
+        {
+            var settings = new BarcodeScannerSettings();
+            foreach (var symbology in enabled)
+                settings.EnableSymbology(symbology);
+            return settings;
+        }
+
+        public static ImageDescription GrayDescription(int width, int height)
+        {
+            return new ImageDescription { Layout = ImageLayout.Gray8U, Width = (uint)width, Height = (uint)height, MemorySize = (uint)(width * height) };
+        }
+
+        public class Client : iRecognizerClient
+        {
+            public string apiKey { get { return ""; } }
+            public string tempFolderPath { get { return System.IO.Path.GetTempPath(); } }
+            public string externalId { get { return null; } }
+        }
+    }
+}
