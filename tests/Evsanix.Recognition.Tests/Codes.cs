@@ -15,16 +15,23 @@ namespace Evsanix.Tests
     public static class Codes
     {
         /// <summary>
-        /// A gray image, one byte a pixel, white with the code drawn at (left, top).
+        /// A gray image, one byte a pixel, white with the code filling it.
         /// </summary>
-        public static byte[] Gray(BarcodeFormat format, string text, int width, int height, int codeWidth = 0, int codeHeight = 0, int left = 0, int top = 0)
+        public static byte[] Gray(BarcodeFormat format, string text, int width, int height)
+        {
+            return Draw(Enumerable.Repeat((byte)255, width * height).ToArray(), width, format, text, 0, 0, width, height);
+        }
+
+        /// <summary>
+        /// Draws the code into a gray image of the given width, at (left, top).
+        /// </summary>
+        public static byte[] Draw(byte[] image, int width, BarcodeFormat format, string text, int left, int top, int codeWidth, int codeHeight)
         {
             var hints = new Dictionary<EncodeHintType, object> { { EncodeHintType.CHARACTER_SET, "UTF-8" } };
-            var matrix = new MultiFormatWriter().encode(text, format, codeWidth > 0 ? codeWidth : width, codeHeight > 0 ? codeHeight : height, hints);
-            var image = Enumerable.Repeat((byte)255, width * height).ToArray();
+            var matrix = new MultiFormatWriter().encode(text, format, codeWidth, codeHeight, hints);
             for (int y = 0; y < matrix.Height; y++)
                 for (int x = 0; x < matrix.Width; x++)
-                    if (matrix[x, y]) image[(top + y) * width + left + x] = 0;
+                    image[(top + y) * width + left + x] = matrix[x, y] ? (byte)0 : (byte)255;
             return image;
         }
 

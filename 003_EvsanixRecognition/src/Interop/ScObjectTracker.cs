@@ -36,7 +36,7 @@ namespace Evsanix.Recognition.Interop {
         static extern void sc_object_tracker_release(ScObjectTracker obj);
 
         [DllImport("RecognitionNative", EntryPoint = "sc_object_tracker_new", CallingConvention = CallingConvention.Cdecl, ExactSpelling = true)]
-        static extern ScObjectTracker sc_object_tracker_new(ScRecognitionContext context, ref ScObjectTrackerCallbacks callbacks, object callback_user_data);
+        static extern ScObjectTracker sc_object_tracker_new(ScRecognitionContext context, ref ScObjectTrackerCallbacks callbacks, IntPtr callback_user_data);
 
         [DllImport("RecognitionNative", EntryPoint = "sc_object_tracker_is_enabled", CallingConvention = CallingConvention.Cdecl, ExactSpelling = true)]
         static extern ScBool sc_object_tracker_is_enabled(ScObjectTracker tracker);
@@ -58,10 +58,11 @@ namespace Evsanix.Recognition.Interop {
 
         /// <summary>
         /// The new tracker already holds one reference, so SmartPtr is told not to retain again. An
-        /// empty result makes SmartPtr throw NullReferenceException.
+        /// empty result makes SmartPtr throw NullReferenceException. The native side gets no user
+        /// data: the managed ObjectTracker keeps its data object and hands it to the observer.
         /// </summary>
-        public static SmartPtr<ScObjectTracker> create(ScRecognitionContext context, ref ScObjectTrackerCallbacks callbacks, object data) {
-            return new SmartPtr<ScObjectTracker>(sc_object_tracker_new(context, ref callbacks, data), false);
+        public static SmartPtr<ScObjectTracker> create(ScRecognitionContext context, ref ScObjectTrackerCallbacks callbacks) {
+            return new SmartPtr<ScObjectTracker>(sc_object_tracker_new(context, ref callbacks, IntPtr.Zero), false);
         }
 
         public bool getObjectTrackerIsEnabled()

@@ -16,11 +16,12 @@ namespace Evsanix.Recognition.Private
     public ObjectTracker(RecognitionContext recognitionContext, IObjectTrackerObserver observer = null, object data = null)
     {
         Observer = observer;
+        userData = data;
 
         // The callbacks are built before the native tracker so they exist when create receives
         // them. The field keeps the delegates reachable for as long as this tracker lives.
         callbacks = CreateCallbacks();
-        tracker = ScObjectTracker.create(recognitionContext.context, ref callbacks, data);
+        tracker = ScObjectTracker.create(recognitionContext.context, ref callbacks);
     }
 
     public bool Enabled {
@@ -69,12 +70,12 @@ namespace Evsanix.Recognition.Private
             on_object_appeared = (barcode, data) =>
             {
                 var trackedBarcode = CreateTrackedBarcode(barcode);
-                Observer?.OnAppeared(trackedBarcode, data);
+                Observer?.OnAppeared(trackedBarcode, userData);
             },
             on_object_updated = (barcode, data) =>
             {
                 var trackedBarcode = CreateTrackedBarcode(barcode);
-                Observer?.OnUpdated(trackedBarcode, data);
+                Observer?.OnUpdated(trackedBarcode, userData);
             },
             on_object_lost = (type, id, data) =>
             {
@@ -83,7 +84,7 @@ namespace Evsanix.Recognition.Private
                 if (trackedBarcodes.ContainsKey(id))
                 {
                     var barcode = trackedBarcodes[id];
-                    Observer?.OnLost(barcode, data);
+                    Observer?.OnLost(barcode, userData);
                     trackedBarcodes.Remove(id);
                     recognizedState.Remove(id);
                 }
@@ -96,7 +97,7 @@ namespace Evsanix.Recognition.Private
                     var barcode = trackedBarcodes[id];
                     barcode.DeltaTime = dt;
                     barcode.PredictedLocation = new Quad(quadrilateral);
-                    Observer?.OnPredicted(trackedBarcodes[id], data);
+                    Observer?.OnPredicted(trackedBarcodes[id], userData);
                 }
             },
         };
@@ -168,6 +169,7 @@ namespace Evsanix.Recognition.Private
     private Dictionary<uint, ScBarcode> recognizedBarcodes = new Dictionary<uint, ScBarcode>();
     private readonly SmartPtr<ScObjectTracker> tracker;
     private readonly ScObjectTrackerCallbacks callbacks;
+    private readonly object userData;
     private bool disposed = false;
 }
 }
