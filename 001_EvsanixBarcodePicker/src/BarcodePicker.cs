@@ -16,8 +16,6 @@ using Evsanix.Recognition;
 
 namespace Evsanix.BarcodePicker
 {
-	public delegate void DidScanDelegate(ScanSession session);
-
 	public sealed partial class BarcodePicker : UserControl
 	{
 		public static DependencyProperty FailedCommandProperty
@@ -233,7 +231,18 @@ namespace Evsanix.BarcodePicker
 
 		private async void onLoaded(object sender, RoutedEventArgs e)
 		{
+			displayInfo = DisplayInformation.GetForCurrentView();
+			displayInfo.OrientationChanged += onDisplayOrientationChanged;
+			SizeChanged += onPickerSizeChanged;
+			Window.Current.VisibilityChanged += onWindowVisibilityChanged;
 			await setPreviewRotationAsync();
+		}
+
+		private void onUnloaded(object sender, RoutedEventArgs e)
+		{
+			displayInfo.OrientationChanged -= onDisplayOrientationChanged;
+			SizeChanged -= onPickerSizeChanged;
+			Window.Current.VisibilityChanged -= onWindowVisibilityChanged;
 		}
 
 		private async void onPickerSizeChanged(object sender, SizeChangedEventArgs e)
@@ -606,16 +615,16 @@ namespace Evsanix.BarcodePicker
 		private CameraFocusMode getCameraFocusMode()
 		{
 			MediaCapture capture = this.m_mediaCaptureInit.Capture;
-			// None is returned before capture is initialized, because the focus controller cannot
+			// Unknown is returned before capture is initialized, because the focus controller cannot
 			// be queried yet.
 			if(capture == null || !this.m_mediaCaptureInit.Initialized)
 			{
-				return CameraFocusMode.None;
+				return CameraFocusMode.Unknown;
 			}
 
 			return capture.VideoDeviceController.FocusControl.Supported
 				? CameraFocusMode.Auto
-				: CameraFocusMode.Normal;
+				: CameraFocusMode.Fixed;
 		}
 
 		private bool deviceRequiresReverseBlurryScanning()

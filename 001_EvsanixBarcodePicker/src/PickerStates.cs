@@ -311,11 +311,14 @@ namespace Evsanix.BarcodePicker
 		}
 
 		/// <summary>
-		/// Returns whether any awaiter received the exception.
+		/// Returns whether any awaiter received the exception; when none did, the failed callback
+		/// gets it.
 		/// </summary>
-		private static bool fail(List<TaskCompletionSource<bool>> list, Exception ex)
+		private bool fail(List<TaskCompletionSource<bool>> list, Exception ex)
 		{
-			return callAwaiters(list, cs => cs.SetException(ex)) > 0;
+			bool received = callAwaiters(list, cs => cs.SetException(ex)) > 0;
+			if (!received) m_failed(ex);
+			return received;
 		}
 	}
 }

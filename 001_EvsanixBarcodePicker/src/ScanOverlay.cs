@@ -7,12 +7,14 @@ using System.Threading.Tasks;
 using Evsanix.BarcodePicker.UI;
 using Evsanix.Recognition;
 using Windows.Foundation;
+using Point = Windows.Foundation.Point;
 
 namespace Evsanix.BarcodePicker {
     using Windows.Devices.Enumeration;
     using Windows.UI;
     using Windows.UI.Xaml;
     using Windows.UI.Xaml.Controls;
+    using Windows.UI.Xaml.Controls.Primitives;
     using Windows.UI.Xaml.Data;
     using Windows.UI.Xaml.Media;
 
@@ -91,6 +93,69 @@ namespace Evsanix.BarcodePicker {
         #region Internal
         private ViewFinder m_activeViewFinder;
         private ViewFinder[] m_viewFinders;
+        private readonly ToggleButton m_torchButton;
+        private readonly ToggleButton m_switchCameraButton;
+        #endregion
+
+        #region Construction and layout
+        /// <summary>
+        /// Makes a view finder for each GuiStyle, the rectangle one active, and the torch and
+        /// camera-switch buttons with the default styles, hidden until the picker shows them.
+        /// </summary>
+        public ScanOverlay() {
+            m_viewFinders = new ViewFinder[] {
+                new RectangularViewFinder(), new LaserLine(), new LogoOnly(GuiStyle.None), new LogoOnly(GuiStyle.LocationOnly)
+            };
+            foreach (var viewFinder in m_viewFinders) {
+                viewFinder.Visibility = Visibility.Collapsed;
+                Children.Add(viewFinder);
+            }
+            GuiStyle = GuiStyle.Rectangle;
+            m_viewFinderVisible = true;
+
+            var defaults = new DefaultStyles();
+            TorchButtonStyle = (Style)defaults["TorchButtonStyle"];
+            SwitchCameraButtonStyle = (Style)defaults["SwitchCameraButtonStyle"];
+            m_showTorchButton = true;
+            visTorchButton = Visibility.Collapsed;
+            visChangeCamera = Visibility.Collapsed;
+            m_torchButton = addButton(new TorchIcon(), "TorchButtonStyle", "TorchEnabled", "visTorchButton");
+            m_switchCameraButton = addButton(new CameraIcon(), "SwitchCameraButtonStyle", "ChangeCameraStatus", "visChangeCamera");
+
+            SizeChanged += onSizeChanged;
+        }
+
+        private ToggleButton addButton(UIElement icon, string style, string isChecked, string visibility) {
+            var button = new ToggleButton { Content = icon };
+            button.SetBinding(FrameworkElement.StyleProperty, new Binding { Source = this, Path = new PropertyPath(style) });
+            button.SetBinding(ToggleButton.IsCheckedProperty, new Binding { Source = this, Path = new PropertyPath(isChecked), Mode = BindingMode.TwoWay });
+            button.SetBinding(UIElement.VisibilityProperty, new Binding { Source = this, Path = new PropertyPath(visibility) });
+            Children.Add(button);
+            return button;
+        }
+
+        protected override Size MeasureOverride(Size availableSize) {
+            var size = new Size(double.IsInfinity(availableSize.Width) ? 640 : availableSize.Width,
+                                double.IsInfinity(availableSize.Height) ? 480 : availableSize.Height);
+            foreach (var child in Children)
+                child.Measure(size);
+            return size;
+        }
+
+        /// <summary>
+        /// The view finders fill the overlay; the torch button sits at the top left and the camera
+        /// switch at the top right.
+        /// </summary>
+        protected override Size ArrangeOverride(Size finalSize) {
+            const double margin = 10;
+            foreach (var viewFinder in m_viewFinders)
+                viewFinder.Arrange(new Rect(new Point(0, 0), finalSize));
+            m_torchButton.Arrange(new Rect(new Point(margin, margin), m_torchButton.DesiredSize));
+            m_switchCameraButton.Arrange(new Rect(
+                new Point(Math.Max(0, finalSize.Width - margin - m_switchCameraButton.DesiredSize.Width), margin),
+                m_switchCameraButton.DesiredSize));
+            return finalSize;
+        }
         #endregion
 
         private bool m_viewFinderVisible;

@@ -359,7 +359,7 @@ namespace Evsanix.Recognition
         /// <summary>
         /// <para>If the used device supports auto focus, this allows to activate or deactivate the auto focus.
         /// If auto focus is disabled, the focus will be fixed at infinity.</para>
-        /// The default is <see cref="Evsanix.Recognition.CameraFocusMode.Auto"/> if the device supports auto focus, <see cref="Evsanix.Recognition.CameraFocusMode.Normal"/> otherwise.
+        /// The default is <see cref="Evsanix.Recognition.CameraFocusMode.Auto"/> if the device supports auto focus, <see cref="Evsanix.Recognition.CameraFocusMode.Fixed"/> otherwise.
         /// </summary>
         public CameraFocusMode CameraFocusMode
         {

@@ -67,7 +67,7 @@ namespace Evsanix.BarcodePicker.Camera
         {
             var self = this;
             // Camera focus calls here must run on the UI thread; anything else throws.
-            if (!SU.isOnGuiThread())
+            if (!@global.isOnGuiThread())
                 throw new Exception("The AF should run on the GUI thread.");
 
             var fc = self.m_controller.FocusControl;

@@ -89,7 +89,7 @@ namespace Evsanix.BarcodePicker.UI
         /// </summary>
         private void showViewFinder(object state)
         {
-            Evsanix.BarcodePicker.UI.Base.runOnGuiThread(() => this.Visibility = Visibility.Visible);
+            @global.runOnGuiThread(() => this.Visibility = Visibility.Visible);
 
             // Get rid of the hide timer. 
             m_hideTimer.Dispose();

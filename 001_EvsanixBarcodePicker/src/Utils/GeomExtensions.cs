@@ -1,5 +1,6 @@
 using Windows.Foundation;
 using Evsanix.Recognition;
+using Point = Windows.Foundation.Point;
 
 namespace Evsanix.BarcodePicker.Utils
 {

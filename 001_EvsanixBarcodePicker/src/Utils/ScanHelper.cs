@@ -10,7 +10,6 @@ using Evsanix.Recognition;
 using Evsanix.Recognition.MediaFoundation;
 using Evsanix.Recognition.Utils;
 using VideoInputRT.Interop;
-using Evsanix.Common.ImageProcessing;
 
 namespace Evsanix.BarcodePicker.Utils
 {
