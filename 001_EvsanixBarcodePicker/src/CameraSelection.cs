@@ -86,6 +86,15 @@ namespace Evsanix.BarcodePicker
         }
 
         /// <summary>
+        /// Forgets the cached enumeration, so the next GetAllCameras enumerates the cameras again.
+        /// </summary>
+        public static Task Reset()
+        {
+            s_allCameras = null;
+            return Task.CompletedTask;
+        }
+
+        /// <summary>
         /// Cache of the most recent enumeration; null until the first enumeration completes.
         /// </summary>
         private static DeviceInformationCollection s_allCameras = null;

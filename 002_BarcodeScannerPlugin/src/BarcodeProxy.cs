@@ -16,7 +16,7 @@ namespace BarcodeScannerPlugin
     [MarshalingBehavior(MarshalingType.Agile)]
     [Threading(ThreadingModel.Both)]
     [Version(16777216)]
-    sealed class BarcodeProxy : IBarcodeProxyClass
+    public sealed class BarcodeProxy : IBarcodeProxyClass
     {
         Barcode m_barcode;
 

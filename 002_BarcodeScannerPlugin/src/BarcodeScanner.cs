@@ -23,7 +23,7 @@ namespace BarcodeScannerPlugin
     [Version(16777216u)]
     [Activatable(typeof(ICaptureFactory), 16777216u)]
     [Static(typeof(ICaptureStatic),       16777216u)]
-    internal sealed class BarcodeScanner : ICaptureClass
+    public sealed class BarcodeScanner : ICaptureClass
     {
         private MediaCaptureInit m_mediaCapture;
         private ScanSettingsProxyImpl m_scanSettings;
@@ -255,7 +255,8 @@ namespace BarcodeScannerPlugin
             try
             {
                 // Attaches the handler on every call, so scan results are delivered only after
-                // StartAsync. The paused argument is not read here.
+                // StartAsync, which starts paused when asked to.
+                m_mediaCapture.Scanner.isRecognitionPaused = paused;
                 m_mediaCapture.Scanner.DidScan += OnCodeScanned;
 
                 m_mediaCapture.SetupFocusControl();

@@ -11,7 +11,7 @@ namespace BarcodeScannerPlugin
     /// Delegate that is called when codes were scanned.
     /// </summary>
     /// <param name="proxy">Information of the scan session.</param>
-    public delegate void DidScanCallback(JSDidScanCallback proxy);
+    public delegate void DidScanCallback(DidScanCallbackImpl proxy);
 
     /// <summary>
     /// Delegate that is called when something failed.

@@ -8,7 +8,7 @@ namespace BarcodeScannerPlugin
     /// Links one scan session to the callback before it, so results reach the script side one
     /// session at a time.
     /// </summary>
-    internal sealed class DidScanCallbackImpl
+    public sealed class DidScanCallbackImpl
     {
         private TaskCompletionSource<bool> m_tcs;
         private ScanSessionProxyImpl m_session;

@@ -5,7 +5,7 @@ using Evsanix.BarcodePicker;
 
 namespace BarcodeScannerPlugin
 {
-    internal sealed class ScanSessionProxyImpl
+    public sealed class ScanSessionProxyImpl
     {
         private ScanSession m_session;
         internal ScanSessionProxyImpl(ScanSession session)

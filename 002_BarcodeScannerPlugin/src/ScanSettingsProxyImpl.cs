@@ -2,10 +2,11 @@ using System;
 using Evsanix.Recognition;
 using Evsanix.BarcodePicker;
 using Windows.Foundation;
+using Point = Windows.Foundation.Point;
 
 namespace BarcodeScannerPlugin
 {
-    internal sealed class ScanSettingsProxyImpl
+    public sealed class ScanSettingsProxyImpl
     {
         private BarcodeScannerSettings m_barcodeScannerSettings;
         private ScanSettings m_settings;
