@@ -14,14 +14,7 @@ namespace Evsanix.Tests
 {
     public class PickerTests
     {
-        const int W = 400, H = 150;
-
-        static byte[] TwoCodes()
-        {
-            var image = Enumerable.Repeat((byte)255, W * H).ToArray();
-            Codes.Draw(image, W, BarcodeFormat.CODE_128, "LEFT", 0, 0, 190, H);
-            return Codes.Draw(image, W, BarcodeFormat.CODE_128, "RIGHT", 210, 0, 190, H);
-        }
+        const int W = Codes.W, H = Codes.H;
 
         static ScanSettings Settings()
         {
@@ -60,19 +53,8 @@ namespace Evsanix.Tests
             var settings = new ScanSettings(Codes.Settings(BarcodeSymbology.Code128)) { MaxNumberOfCodesPerFrame = 1 };
             // On a portrait screen, the bottom of the screen is the right of the camera image.
             settings.ScanningHotSpot = new Point(0.5, 0.9);
-            Assert.Equal(new[] { "RIGHT" }, Scan(CodeLocationAdjustment.AdjustToOrientation(settings, 90, false)));
-            Assert.Equal(new[] { "LEFT" }, Scan(CodeLocationAdjustment.AdjustToOrientation(settings, 270, false)));
-        }
-
-        static string[] Scan(BarcodeScannerSettings settings)
-        {
-            using (var context = new RecognitionContext("", null))
-            using (var scanner = new BarcodeScanner(context, settings))
-            using (var sequence = context.StartFrameSequence())
-            using (var format = Codes.GrayDescription(W, H)) {
-                sequence.ProcessFrame(format, TwoCodes());
-                return scanner.Session.GetNewlyRecognizedCodes().Select(c => c.Data).ToArray();
-            }
+            Assert.Equal(new[] { "RIGHT" }, Codes.Scan(CodeLocationAdjustment.AdjustToOrientation(settings, 90, false), W, H, Codes.TwoCodes())[0]);
+            Assert.Equal(new[] { "LEFT" }, Codes.Scan(CodeLocationAdjustment.AdjustToOrientation(settings, 270, false), W, H, Codes.TwoCodes())[0]);
         }
 
         [Fact]
@@ -112,7 +94,7 @@ namespace Evsanix.Tests
             using (var recognizer = new Recognizer(new Codes.Client(), settings))
             using (var format = Codes.GrayDescription(W, H)) {
                 recognizer.beginScanning();
-                recognizer.processFrame(format, TwoCodes());
+                recognizer.processFrame(format, Codes.TwoCodes());
                 var session = new ScanSession(recognizer.session, null);
                 session.RememberRecognizedCodes();
                 session.RejectCode(session.NewlyRecognizedCodes.Single(c => c.Data == "LEFT"));

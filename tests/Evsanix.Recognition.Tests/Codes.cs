@@ -35,6 +35,18 @@ namespace Evsanix.Tests
             return image;
         }
 
+        public const int W = 400, H = 150;
+
+        /// <summary>
+        /// Two Code 128 codes side by side in a W x H image: "LEFT" and "RIGHT".
+        /// </summary>
+        public static byte[] TwoCodes()
+        {
+            var image = Enumerable.Repeat((byte)255, W * H).ToArray();
+            Draw(image, W, BarcodeFormat.CODE_128, "LEFT", 0, 0, 190, H);
+            return Draw(image, W, BarcodeFormat.CODE_128, "RIGHT", 210, 0, 190, H);
+        }
+
         public static byte[] Inverted(byte[] gray)
         {
             return gray.Select(v => (byte)(255 - v)).ToArray();
@@ -51,6 +63,25 @@ namespace Evsanix.Tests
         public static ImageDescription GrayDescription(int width, int height)
         {
             return new ImageDescription { Layout = ImageLayout.Gray8U, Width = (uint)width, Height = (uint)height, MemorySize = (uint)(width * height) };
+        }
+
+        /// <summary>
+        /// Processes the frames with a scanner of these settings and returns the newly recognized
+        /// codes' data after each frame.
+        /// </summary>
+        public static List<string[]> Scan(BarcodeScannerSettings settings, int width, int height, params byte[][] frames)
+        {
+            var results = new List<string[]>();
+            using (var context = new RecognitionContext("", null))
+            using (var scanner = new BarcodeScanner(context, settings))
+            using (var sequence = context.StartFrameSequence())
+            using (var format = Codes.GrayDescription(width, height)) {
+                foreach (var frame in frames) {
+                    sequence.ProcessFrame(format, frame);
+                    results.Add(scanner.Session.GetNewlyRecognizedCodes().Select(c => c.Data).ToArray());
+                }
+            }
+            return results;
         }
 
         public class Client : iRecognizerClient

@@ -11,36 +11,7 @@ namespace Evsanix.Tests
 {
     public class EngineRulesTests
     {
-        const int W = 400, H = 150;
-
-        /// <summary>
-        /// Two Code 128 codes side by side: "LEFT" and "RIGHT".
-        /// </summary>
-        static byte[] TwoCodes()
-        {
-            var image = Enumerable.Repeat((byte)255, W * H).ToArray();
-            Codes.Draw(image, W, BarcodeFormat.CODE_128, "LEFT", 0, 0, 190, H);
-            return Codes.Draw(image, W, BarcodeFormat.CODE_128, "RIGHT", 210, 0, 190, H);
-        }
-
-        /// <summary>
-        /// Processes the frames with a scanner of these settings and returns the newly recognized
-        /// codes' data after each frame.
-        /// </summary>
-        static List<string[]> Scan(BarcodeScannerSettings settings, int width, int height, params byte[][] frames)
-        {
-            var results = new List<string[]>();
-            using (var context = new RecognitionContext("", null))
-            using (var scanner = new BarcodeScanner(context, settings))
-            using (var sequence = context.StartFrameSequence())
-            using (var format = Codes.GrayDescription(width, height)) {
-                foreach (var frame in frames) {
-                    sequence.ProcessFrame(format, frame);
-                    results.Add(scanner.Session.GetNewlyRecognizedCodes().Select(c => c.Data).ToArray());
-                }
-            }
-            return results;
-        }
+        const int W = Codes.W, H = Codes.H;
 
         [Fact]
         public void SettingsFromJsonChooseWhatIsRecognized()
@@ -58,10 +29,10 @@ namespace Evsanix.Tests
                 Assert.Equal(CodeLocationConstraint.Restrict, settings.CodeLocationConstraint1d);
                 Assert.Equal(CameraFocusMode.Manual, settings.CameraFocusMode);
                 Assert.Equal(7, settings["custom"]);
-                Assert.Equal(new[] { "FROM-JSON" }, Scan(settings, 300, 120, code)[0]);
+                Assert.Equal(new[] { "FROM-JSON" }, Codes.Scan(settings, 300, 120, code)[0]);
             }
             using (var settings = BarcodeScannerSettings.FromJson(@"{ ""symbologies"": { ""qr"": true } }")) {
-                Assert.Empty(Scan(settings, 300, 120, code)[0]);
+                Assert.Empty(Codes.Scan(settings, 300, 120, code)[0]);
             }
             Assert.Throws<ArgumentException>(() => BarcodeScannerSettings.FromJson("{ \"symbologies\": "));
             Assert.Contains("nosuchcode", Assert.Throws<ArgumentException>(() => BarcodeScannerSettings.FromJson(@"{ ""symbologies"": { ""nosuchcode"": true } }")).Message);
@@ -71,14 +42,14 @@ namespace Evsanix.Tests
         public void AreasKeepOutCodesOutsideThem()
         {
             using (var settings = Codes.Settings(BarcodeSymbology.Code128)) {
-                Assert.Equal(new[] { "LEFT", "RIGHT" }, Scan(settings, W, H, TwoCodes())[0].OrderBy(d => d));
+                Assert.Equal(new[] { "LEFT", "RIGHT" }, Codes.Scan(settings, W, H, Codes.TwoCodes())[0].OrderBy(d => d));
                 settings.CodeLocationArea1d = new RectangleF(0.5f, 0, 0.5f, 1);
                 settings.CodeLocationConstraint1d = CodeLocationConstraint.Hint;
-                Assert.Equal(2, Scan(settings, W, H, TwoCodes())[0].Length);
+                Assert.Equal(2, Codes.Scan(settings, W, H, Codes.TwoCodes())[0].Length);
                 settings.CodeLocationConstraint1d = CodeLocationConstraint.Restrict;
-                Assert.Equal(new[] { "RIGHT" }, Scan(settings, W, H, TwoCodes())[0]);
+                Assert.Equal(new[] { "RIGHT" }, Codes.Scan(settings, W, H, Codes.TwoCodes())[0]);
                 settings.SetRestrictedScanArea(new RectangleF(0, 0, 0.5f, 1), new PointF(0.25f, 0.5f), true);
-                Assert.Equal(new[] { "LEFT" }, Scan(settings, W, H, TwoCodes())[0]);
+                Assert.Equal(new[] { "LEFT" }, Codes.Scan(settings, W, H, Codes.TwoCodes())[0]);
             }
         }
 
@@ -88,9 +59,9 @@ namespace Evsanix.Tests
             using (var settings = Codes.Settings(BarcodeSymbology.Code128)) {
                 settings.MaxNumberOfCodesPerFrame = 1;
                 settings.SetRestrictedScanArea(new RectangleF(0, 0, 1, 1), new PointF(0.9f, 0.5f), true);
-                Assert.Equal(new[] { "RIGHT" }, Scan(settings, W, H, TwoCodes())[0]);
+                Assert.Equal(new[] { "RIGHT" }, Codes.Scan(settings, W, H, Codes.TwoCodes())[0]);
                 settings.SetRestrictedScanArea(new RectangleF(0, 0, 1, 1), new PointF(0.1f, 0.5f), true);
-                Assert.Equal(new[] { "LEFT" }, Scan(settings, W, H, TwoCodes())[0]);
+                Assert.Equal(new[] { "LEFT" }, Codes.Scan(settings, W, H, Codes.TwoCodes())[0]);
             }
         }
 
@@ -100,11 +71,11 @@ namespace Evsanix.Tests
             var code = Codes.Gray(BarcodeFormat.CODE_128, "AGAIN", 300, 120);
             using (var settings = Codes.Settings(BarcodeSymbology.Code128)) {
                 settings.CodeDuplicateFilter = 60000;
-                var filtered = Scan(settings, 300, 120, code, code);
+                var filtered = Codes.Scan(settings, 300, 120, code, code);
                 Assert.Single(filtered[0]);
                 Assert.Empty(filtered[1]);
                 settings.CodeDuplicateFilter = 0;
-                Assert.Single(Scan(settings, 300, 120, code, code)[1]);
+                Assert.Single(Codes.Scan(settings, 300, 120, code, code)[1]);
             }
         }
 
@@ -113,7 +84,7 @@ namespace Evsanix.Tests
         {
             var inverted = Codes.Inverted(Codes.Gray(BarcodeFormat.QR_CODE, "dark side", 200, 200));
             using (var settings = Codes.Settings(BarcodeSymbology.Qr)) {
-                Assert.Empty(Scan(settings, 200, 200, inverted)[0]);
+                Assert.Empty(Codes.Scan(settings, 200, 200, inverted)[0]);
                 settings.Symbologies[BarcodeSymbology.Qr].ColorInvertedEnabled = true;
                 using (var context = new RecognitionContext("", null))
                 using (var scanner = new BarcodeScanner(context, settings))
@@ -132,9 +103,9 @@ namespace Evsanix.Tests
         {
             var code = Codes.Gray(BarcodeFormat.EAN_13, "0036000291452", 300, 120);
             using (var settings = Codes.Settings(BarcodeSymbology.Ean13)) {
-                Assert.Equal(new[] { "0036000291452" }, Scan(settings, 300, 120, code)[0]);
+                Assert.Equal(new[] { "0036000291452" }, Codes.Scan(settings, 300, 120, code)[0]);
                 settings.Symbologies[BarcodeSymbology.Ean13].SetExtensionEnabled("remove_leading_zero", true);
-                Assert.Equal(new[] { "036000291452" }, Scan(settings, 300, 120, code)[0]);
+                Assert.Equal(new[] { "036000291452" }, Codes.Scan(settings, 300, 120, code)[0]);
             }
         }
 
