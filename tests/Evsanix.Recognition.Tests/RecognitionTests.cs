@@ -36,7 +36,7 @@ namespace Evsanix.Tests
         }
 
         [Fact]
-        public void ScannerReadsAFrameWithAPaddedStride()
+        public async Task ScannerReadsAFrameWithAPaddedStride()
         {
             const int width = 300, height = 120, stride = 320;
             var tight = Codes.Gray(BarcodeFormat.CODE_128, "PADDED-42", width, height);
@@ -52,13 +52,13 @@ namespace Evsanix.Tests
             var handle = GCHandle.Alloc(padded, GCHandleType.Pinned);
             try {
                 scanner.haveFrame(handle.AddrOfPinnedObject(), stride);
-                Assert.True(done.Task.Wait(TimeSpan.FromSeconds(10)));
+                await done.Task.WaitAsync(TimeSpan.FromSeconds(10));
             } finally {
                 scanner.endScanning();
                 handle.Free();
                 scanner.Dispose();
             }
-            Assert.Equal("PADDED-42", Assert.Single(done.Task.Result).Data);
+            Assert.Equal("PADDED-42", Assert.Single(await done.Task).Data);
         }
 
         [Fact]
