@@ -22,11 +22,7 @@ namespace Evsanix.BarcodePicker
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         public void InitializeComponent()
         {
-            if (_contentLoaded)
-                return;
-            _contentLoaded = true;
-            global::Windows.UI.Xaml.Application.LoadComponent(this, new global::System.Uri("ms-appx:///Evsanix.BarcodePicker/src/BarcodePicker.xaml"),
-                global::Windows.UI.Xaml.Controls.Primitives.ComponentResourceLocation.Nested);
+            XamlComponent.Load(this, ref _contentLoaded, "BarcodePicker.xaml");
         }
 
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Windows.UI.Xaml.Build.Tasks", "4.0.0.0")]

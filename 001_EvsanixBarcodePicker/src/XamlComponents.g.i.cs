@@ -5,9 +5,15 @@ namespace Evsanix.BarcodePicker
 {
     internal static class XamlComponent
     {
+        /// <summary>
+        /// Loads the component's markup once; contentLoaded is the component's own flag.
+        /// </summary>
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Windows.UI.Xaml.Build.Tasks", "4.0.0.0")]
-        internal static void Load(object component, string file)
+        internal static void Load(object component, ref bool contentLoaded, string file)
         {
+            if (contentLoaded)
+                return;
+            contentLoaded = true;
             global::Windows.UI.Xaml.Application.LoadComponent(component, new global::System.Uri("ms-appx:///Evsanix.BarcodePicker/src/" + file),
                 global::Windows.UI.Xaml.Controls.Primitives.ComponentResourceLocation.Nested);
         }
@@ -20,10 +26,7 @@ namespace Evsanix.BarcodePicker
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         public void InitializeComponent()
         {
-            if (_contentLoaded)
-                return;
-            _contentLoaded = true;
-            XamlComponent.Load(this, "CameraIcon.xaml");
+            XamlComponent.Load(this, ref _contentLoaded, "CameraIcon.xaml");
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -42,10 +45,7 @@ namespace Evsanix.BarcodePicker
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         public void InitializeComponent()
         {
-            if (_contentLoaded)
-                return;
-            _contentLoaded = true;
-            XamlComponent.Load(this, "TorchIcon.xaml");
+            XamlComponent.Load(this, ref _contentLoaded, "TorchIcon.xaml");
         }
     }
 
@@ -56,10 +56,7 @@ namespace Evsanix.BarcodePicker
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         public void InitializeComponent()
         {
-            if (_contentLoaded)
-                return;
-            _contentLoaded = true;
-            XamlComponent.Load(this, "EvsanixLogo.xaml");
+            XamlComponent.Load(this, ref _contentLoaded, "EvsanixLogo.xaml");
         }
     }
 
@@ -70,10 +67,7 @@ namespace Evsanix.BarcodePicker
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         public void InitializeComponent()
         {
-            if (_contentLoaded)
-                return;
-            _contentLoaded = true;
-            XamlComponent.Load(this, "DefaultStyles.xaml");
+            XamlComponent.Load(this, ref _contentLoaded, "DefaultStyles.xaml");
         }
     }
 }
