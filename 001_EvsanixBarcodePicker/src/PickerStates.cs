@@ -178,12 +178,23 @@ namespace Evsanix.BarcodePicker
 			return rst;
 		}
 
+		/// <summary>
+		/// Runs the loop, then hands a failure that no awaiter received to the failed callback. It
+		/// runs once the loop has left syncRoot and set m_state, so it may start or stop again.
+		/// </summary>
+		private async void mainLoop(bool shouldStart)
+		{
+			Exception failure = await runLoop(shouldStart);
+			if (failure != null) m_failed(failure);
+		}
+
 		// NOTE: it does not seem safe to use async methods with arguments. We should clear this up
 		// before moving on to async/await for all asynchronous calls in the picker
-		private async void mainLoop(bool shouldStart)
+		private async Task<Exception> runLoop(bool shouldStart)
 		{
 			bool?    state = null;
 			Exception e     = null;
+			Exception failure = null;
 			Logger.trace("Entering mainLoop");
 
 			while (true)
@@ -207,7 +218,7 @@ namespace Evsanix.BarcodePicker
 								complete(m_awStop);
 								cancel  (m_awStart);
 								m_state = eState.stopped;
-								return;
+								return failure;
 
 							// 0x1: shutdown succeeded, but another startup is pending
 							case 0x1:
@@ -226,35 +237,35 @@ namespace Evsanix.BarcodePicker
 								complete(m_awStart);
 								cancel  (m_awStop);
 								m_state = eState.started;
-								return;
+								return failure;
 
 							// 0x4: shutdown failed
 							case 0x4:
-								fail  (m_awStop, e);
+								if (!fail(m_awStop, e)) failure = e;
 								cancel(m_awStart);
 								m_state = eState.stopped;
-								return;
+								return failure;
 
 							// 0x5: shutdown failed, but another startup is pending
 							case 0x5:
-								fail  (m_awStop, e);
+								if (!fail(m_awStop, e)) failure = e;
 								break;
 
 							// 0x6: startup failed, and another shutdown is pending
 							case 0x6:
 								// After a failed start the picker is treated as stopped, so a
 								// pending stop request counts as satisfied.
-								fail    (m_awStart, e);
+								if (!fail(m_awStart, e)) failure = e;
 								complete(m_awStop);
 								m_state = eState.stopped;
-								return;
+								return failure;
 
 							// 0x7: startup failed
 							case 0x7:
-								fail    (m_awStart, e);
+								if (!fail(m_awStart, e)) failure = e;
 								complete(m_awStop);
 								m_state = eState.stopped;
-								return;
+								return failure;
 						}
 					}
 					else if (m_bShouldRun != shouldStart)
@@ -262,7 +273,7 @@ namespace Evsanix.BarcodePicker
 						complete(m_awStart);
 						complete(m_awStop);
 						m_state = m_bShouldRun ? eState.started : eState.stopped;
-                        break;
+                        return failure;
 					}
 
 					// The direction is taken again from the latest request each time through the
@@ -311,14 +322,11 @@ namespace Evsanix.BarcodePicker
 		}
 
 		/// <summary>
-		/// Returns whether any awaiter received the exception; when none did, the failed callback
-		/// gets it.
+		/// Returns whether any awaiter received the exception.
 		/// </summary>
-		private bool fail(List<TaskCompletionSource<bool>> list, Exception ex)
+		private static bool fail(List<TaskCompletionSource<bool>> list, Exception ex)
 		{
-			bool received = callAwaiters(list, cs => cs.SetException(ex)) > 0;
-			if (!received) m_failed(ex);
-			return received;
+			return callAwaiters(list, cs => cs.SetException(ex)) > 0;
 		}
 	}
 }

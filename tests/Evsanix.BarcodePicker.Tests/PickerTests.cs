@@ -77,14 +77,21 @@ namespace Evsanix.Tests
         [Fact]
         public async Task AFailingStartReachesItsAwaiterOrTheFailedCallback()
         {
+            int starts = 0;
             var failures = new List<Exception>();
-            var states = new PickerStates(() => throw new InvalidOperationException("no camera"), () => Task.CompletedTask, failures.Add);
+            PickerStates states = null;
+            Task retry = null;
+            // The Failed handler starts again, as an app's retry does; the third start succeeds.
+            states = new PickerStates(() => ++starts < 3 ? throw new InvalidOperationException("no camera") : Task.CompletedTask,
+                () => Task.CompletedTask, ex => { failures.Add(ex); retry = states.startupAsync(); });
             var error = await Assert.ThrowsAsync<InvalidOperationException>(() => states.startupAsync());
             Assert.Equal("no camera", error.Message);
             Assert.Empty(failures);
 
             states.startup();
             Assert.Equal("no camera", Assert.Single(failures).Message);
+            await retry.WaitAsync(TimeSpan.FromSeconds(5));
+            Assert.Equal(3, starts);
         }
 
         [Fact]
