@@ -284,6 +284,7 @@ namespace Evsanix.BarcodePicker
 				// The direction is recorded outside the lock so the next pass can decode the
 				// result.
 				state = shouldStart;
+				e     = null;
 
 				try
 				{
