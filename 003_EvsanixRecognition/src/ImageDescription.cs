@@ -139,9 +139,9 @@ namespace Evsanix.Recognition
             d.Width = w;
             d.Height = h;
             // The luma plane is described as gray. The second plane starts right after it, at w*h,
-            // which is 307200 for 640x480.
+            // which is 307200 for 640x480; the whole frame is one and a half bytes per pixel.
             d.Layout = ImageLayout.Gray8U;
-            d.MemorySize = w * h * 2;
+            d.MemorySize = w * h * 3 / 2;
             d.SecondPlaneOffset = w * h;
             d.FirstPlaneRowBytes = w;
             d.SecondPlaneRowBytes = w * 2;

@@ -145,15 +145,14 @@ namespace Evsanix.Recognition
 
         private void recognizeFrame()
         {
-            // A zero pointer, set by beginScanning or endScanning, means the queued frame is no
-            // longer wanted.
-            if (m_imageData == IntPtr.Zero) {
-                return;
-            }
             try {
                 lock (syncRoot) {
-                    // Holding syncRoot keeps the pointer from being cleared mid-copy. Recognition
-                    // itself runs outside this lock.
+                    // A zero pointer, set by beginScanning or endScanning, means the queued frame is
+                    // no longer wanted. Holding syncRoot keeps the pointer from being cleared
+                    // between this check and the copy. Recognition itself runs outside this lock.
+                    if (m_imageData == IntPtr.Zero) {
+                        return;
+                    }
                     ReadFrameToBitmap(height, m_imageData, m_bytesPerRow, buffRecognize, destStride);
                 }
                 m_recognizer.processFrame(m_imageFormat, buffRecognize);
@@ -163,8 +162,8 @@ namespace Evsanix.Recognition
                     onFail(e.Message);
                 }
             } finally {
-                // Marks recognition finished even after a failure, so the next frame can be
-                // accepted.
+                // Marks recognition finished even after a failure or a dropped frame, so the next
+                // frame can be accepted.
                 lock (syncRoot) {
                     counterRecognize.tick();
                     recognitionDone = true;

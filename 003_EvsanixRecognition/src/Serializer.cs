@@ -1,7 +1,7 @@
 using System.IO;
 using System.Runtime.Serialization;
 using System.Xml;
-using System.Collections.Generic;
+using System.Collections.Concurrent;
 
 namespace Evsanix.Recognition
 {
@@ -10,7 +10,7 @@ namespace Evsanix.Recognition
         /// <summary>
         /// One serializer per type, built on first use and kept for the process lifetime.
         /// </summary>
-        static readonly Dictionary<System.Type, DataContractSerializer> s_serializers = new Dictionary<System.Type, DataContractSerializer>();
+        static readonly ConcurrentDictionary<System.Type, DataContractSerializer> s_serializers = new ConcurrentDictionary<System.Type, DataContractSerializer>();
 
         private static DataContractSerializer getSerializer(System.Type tp)
         {
@@ -29,7 +29,7 @@ namespace Evsanix.Recognition
                 }
 
                 ret = new DataContractSerializer(tp);
-                s_serializers.Add(tp, ret);
+                s_serializers.TryAdd(tp, ret);
 
                 return ret;
             }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
+using System.Threading;
 using System.Threading.Tasks;
 using Evsanix.Recognition;
 using Evsanix.Recognition.MediaFoundation;
@@ -45,6 +46,13 @@ namespace Evsanix.Tests
                 Array.Copy(tight, y * width, padded, y * stride, width);
 
             var scanner = new Scanner(new Codes.Client(), stride, Codes.GrayDescription(width, height), Codes.Settings(BarcodeSymbology.Code128));
+            // A frame that endScanning drops before its recognition starts leaves the scanner ready.
+            var blank = GCHandle.Alloc(new byte[stride * height], GCHandleType.Pinned);
+            scanner.beginScanning();
+            scanner.haveFrame(blank.AddrOfPinnedObject(), stride);
+            scanner.endScanning();
+            Assert.True(SpinWait.SpinUntil(scanner.isReadyForSample, TimeSpan.FromSeconds(10)));
+            blank.Free();
             var done = new TaskCompletionSource<Barcode[]>();
             scanner.onNewlyRecognized += (sender, codes) => done.TrySetResult(codes);
             scanner.onFail += message => done.TrySetException(new Exception(message));
@@ -104,6 +112,7 @@ namespace Evsanix.Tests
             var subtype = (Guid)typeof(MFMediaType).GetField(name).GetValue(null);
             Assert.Equal(name, MFMediaType.resolveName(subtype));
             using (var format = new ImageDescription(subtype, w, h)) {
+                if (subtype == MFMediaType.NV12) Assert.Equal((uint)(w * h * 3 / 2), format.MemorySize);
                 var frame = new byte[format.MemorySize];
                 for (int i = 0; i < w * h; i++) {
                     if (subtype == MFMediaType.RGB24) { frame[3 * i] = frame[3 * i + 1] = frame[3 * i + 2] = gray[i]; }

@@ -33,7 +33,11 @@ namespace Evsanix.Recognition.Main
         SpTransformationData result = SpTransformationData.Empty;
         try
         {
-            native = inputs.Select(i => SpTransformationData.Create(i.Type, i.Data, i.RawData)).ToArray();
+            native = new SpTransformationData[inputs.Count];
+            for (int k = 0; k < native.Length; k++)
+            {
+                native[k] = SpTransformationData.Create(inputs[k].Type, inputs[k].Data, inputs[k].RawData);
+            }
             if (!SpTransformation.Transform(transformation, native, ref result))
             {
                 throw new ArgumentException("Transformation failed due to unknown reason.");

@@ -87,6 +87,7 @@ namespace Evsanix.Recognition.Private
                     Observer?.OnLost(barcode, userData);
                     trackedBarcodes.Remove(id);
                     recognizedState.Remove(id);
+                    recognizedBarcodes.Remove(id);
                 }
             },
             on_object_predicted = (id, quadrilateral, dt, data) =>
