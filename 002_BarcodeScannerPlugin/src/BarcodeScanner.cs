@@ -84,8 +84,8 @@ namespace BarcodeScannerPlugin
 
             m_mediaCapture.Scanner.scanner.onFail += OnRecognitionFailed;
 
-            // From here on, every display rotation re-rotates the video and the code-location
-            // settings.
+            // From here on until CloseAsync, every display rotation re-rotates the video and the
+            // code-location settings.
             DisplayInformation.GetForCurrentView().OrientationChanged += OnOrientationChanged;
         }
 
@@ -140,6 +140,7 @@ namespace BarcodeScannerPlugin
 
         public IAsyncAction CloseAsync()
         {
+            DisplayInformation.GetForCurrentView().OrientationChanged -= OnOrientationChanged;
             return m_mediaCapture.CloseAsync().AsAsyncAction();
         }
 
@@ -254,9 +255,10 @@ namespace BarcodeScannerPlugin
         {
             try
             {
-                // Attaches the handler on every call, so scan results are delivered only after
-                // StartAsync, which starts paused when asked to.
+                // Attaches the handler once however often StartAsync is called, so scan results
+                // are delivered only after StartAsync, which starts paused when asked to.
                 m_mediaCapture.Scanner.isRecognitionPaused = paused;
+                m_mediaCapture.Scanner.DidScan -= OnCodeScanned;
                 m_mediaCapture.Scanner.DidScan += OnCodeScanned;
 
                 m_mediaCapture.SetupFocusControl();
