@@ -74,7 +74,7 @@ namespace Evsanix.BarcodePicker {
                         await Task.Delay(remaining, cancelToken);
                     }
                 }
-            } catch (TaskCanceledException) {
+            } catch (OperationCanceledException) {
             }
         }
     }

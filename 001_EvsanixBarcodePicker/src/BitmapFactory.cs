@@ -25,10 +25,11 @@ namespace Evsanix.BarcodePicker
 
             var bitmapTransform = new BitmapTransform();
 
-            BitmapPixelFormat bpf = decoder.BitmapPixelFormat;
-            // Pixels come out in the decoder's own format and alpha mode, rotated per EXIF, so the
-            // bitmap below is sized with the oriented width and height.
-            PixelDataProvider pixelData = await decoder.GetPixelDataAsync(bpf, decoder.BitmapAlphaMode, bitmapTransform, ExifOrientationMode.RespectExifOrientation, ColorManagementMode.ColorManageToSRgb);
+            BitmapPixelFormat bpf = BitmapPixelFormat.Bgra8;
+            // Pixels come out as 8-bit BGRA with straight alpha, the layout the hue matrix reads
+            // and premultiplies into the bitmap's own, rotated per EXIF, so the bitmap below is
+            // sized with the oriented width and height.
+            PixelDataProvider pixelData = await decoder.GetPixelDataAsync(bpf, BitmapAlphaMode.Straight, bitmapTransform, ExifOrientationMode.RespectExifOrientation, ColorManagementMode.ColorManageToSRgb);
             byte[] pixelBytes = pixelData.DetachPixelData();
 
             var hueMatrix = new BitmapHueMatrix(color);

@@ -6,8 +6,8 @@ namespace Evsanix.BarcodePicker
     using Windows.UI;
 
     /// <summary>
-    /// Rotates each pixel's hue so that the given color lands on hue 184 degrees, while grays stay
-    /// gray.
+    /// Rotates each pixel's hue by the angle from the given color's hue to 184 degrees, while grays
+    /// stay gray.
     /// </summary>
     struct BitmapHueMatrix
     {
@@ -84,8 +84,9 @@ namespace Evsanix.BarcodePicker
         }
 
         /// <summary>
-        /// Expects 4 bytes per pixel in R,G,B,A order, and length must be a multiple of 4 no larger
-        /// than the buffer. Alpha itself is left unchanged.
+        /// Expects 4 bytes per pixel in B,G,R,A order with straight alpha, and length must be a
+        /// multiple of 4 no larger than the buffer. Read in that order the rotation runs the other
+        /// way, so hue 184 lands on the given color. Alpha itself is left unchanged.
         /// </summary>
         public void transform(byte[] buff, int length)
         {

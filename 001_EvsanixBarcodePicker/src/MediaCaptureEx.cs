@@ -53,8 +53,7 @@ namespace Evsanix.BarcodePicker
         }
 
         /// <summary>
-        /// Failures are logged and swallowed, so the caller cannot tell whether the effect was
-        /// attached.
+        /// Failures are logged and passed on, so the caller learns that no frames will come.
         /// </summary>
         public async Task AddMftAsync(string effectActivationID, iFrameAccessClient client)
         {
@@ -67,6 +66,7 @@ namespace Evsanix.BarcodePicker
             catch (Exception ex)
             {
                 Logger.log(ex);
+                throw;
             }
         }
 
@@ -144,9 +144,9 @@ namespace Evsanix.BarcodePicker
                 var videoDeviceController = m_capture.VideoDeviceController;
                 if (videoDeviceController != null)
                 {
-                    // Only the first available preview format gets the rotation attribute, and
-                    // that format is applied back to the preview stream.
-                    var streamProperties = videoDeviceController.GetAvailableMediaStreamProperties(MediaStreamType.VideoPreview).FirstOrDefault();
+                    // The active preview format gets the rotation attribute, and that format is
+                    // applied back to the preview stream.
+                    var streamProperties = videoDeviceController.GetMediaStreamProperties(MediaStreamType.VideoPreview);
 
                     if (streamProperties != null)
                     {

@@ -270,8 +270,10 @@ namespace Evsanix.BarcodePicker
 					}
 					else if (m_bShouldRun != shouldStart)
 					{
-						complete(m_awStart);
-						complete(m_awStop);
+						// No transition ran: the awaiters of the state kept complete, the others are
+						// cancelled.
+						complete(m_bShouldRun ? m_awStart : m_awStop);
+						cancel  (m_bShouldRun ? m_awStop : m_awStart);
 						m_state = m_bShouldRun ? eState.started : eState.stopped;
                         return failure;
 					}

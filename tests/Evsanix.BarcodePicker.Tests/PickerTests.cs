@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using Evsanix.BarcodePicker;
 using Evsanix.BarcodePicker.Utils;
@@ -92,6 +93,41 @@ namespace Evsanix.Tests
             Assert.Equal("no camera", Assert.Single(failures).Message);
             await retry.WaitAsync(TimeSpan.FromSeconds(5));
             Assert.Equal(3, starts);
+
+            // A failing stop reaches its awaiter, and a start asked for meanwhile still succeeds.
+            Task restart = null;
+            states = new PickerStates(() => { starts++; return Task.CompletedTask; },
+                () => { restart = states.startupAsync(); throw new InvalidOperationException("stuck"); }, failures.Add);
+            await states.startupAsync();
+            Assert.Equal("stuck", (await Assert.ThrowsAsync<InvalidOperationException>(() => states.shutdownAsync())).Message);
+            await restart.WaitAsync(TimeSpan.FromSeconds(5));
+            Assert.Equal(5, starts);
+            Assert.Single(failures);
+        }
+
+        [Fact]
+        public async Task AStoppedTimerEndsWhenItsCallbackObservesTheToken()
+        {
+            int calls = 0;
+            AsyncTimer timer = null;
+            timer = new AsyncTimer(TimeSpan.FromMilliseconds(1), token => {
+                calls++;
+                timer.Stop();
+                token.ThrowIfCancellationRequested();
+                return Task.CompletedTask;
+            });
+            Assert.True(await Task.Run(timer.Start));
+            Assert.True(SpinWait.SpinUntil(() => calls > 0, TimeSpan.FromSeconds(5)));
+            await Task.Delay(50);
+            Assert.Equal(1, calls);
+            Assert.False(timer.IsRunning);
+        }
+
+        [Fact]
+        public void MarkupCanCreateAScanOverlay()
+        {
+            var type = new Evsanix.BarcodePicker.Evsanix_BarcodePicker_XamlTypeInfo.XamlMetaDataProvider().GetXamlType("Evsanix.BarcodePicker.ScanOverlay");
+            Assert.True(type.IsConstructible);
         }
 
         [Fact]

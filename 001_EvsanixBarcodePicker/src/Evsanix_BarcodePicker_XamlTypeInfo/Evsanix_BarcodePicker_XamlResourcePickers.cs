@@ -256,7 +256,7 @@ namespace Evsanix.BarcodePicker.Evsanix_BarcodePicker_XamlTypeInfo
                 {
                     XamlUserType userType6;
                     userType6 = new XamlUserType(this, typeName, type, GetXamlTypeByName("Windows.UI.Xaml.Controls.Panel"));
-                    userType6.SetIsReturnTypeStub();
+                    userType6.Activator = Activate_6_ScanOverlay;
                     userType6.SetIsLocalType();
                     xamlType = userType6;
                 }

@@ -89,11 +89,15 @@ namespace Evsanix.BarcodePicker.UI
         /// </summary>
         private void showViewFinder(object state)
         {
+            // The state is the timer itself; one that a later hideForMsec replaced does nothing.
+            if (Interlocked.CompareExchange(ref m_hideTimer, null, (Timer)state) != state)
+            {
+                return;
+            }
             @global.runOnGuiThread(() => this.Visibility = Visibility.Visible);
 
             // Get rid of the hide timer. 
-            m_hideTimer.Dispose();
-            m_hideTimer = null;
+            ((Timer)state).Dispose();
         }
 
         #endregion
@@ -227,8 +231,10 @@ namespace Evsanix.BarcodePicker.UI
             }
 
             Visibility = Visibility.Collapsed;
-            // One-shot timer: the infinite period means showViewFinder fires once.
-            m_hideTimer = new System.Threading.Timer(showViewFinder, null, mSec, Timeout.Infinite);
+            // One-shot timer: the infinite period means showViewFinder fires once. It is stored
+            // before it starts, so even a zero delay finds it.
+            m_hideTimer = new System.Threading.Timer(showViewFinder);
+            m_hideTimer.Change(mSec, Timeout.Infinite);
         }
     }
 }

@@ -64,12 +64,12 @@ namespace Evsanix.BarcodePicker.Utils
 			m_mediaType = mediaType;
 			m_beeper = beeper;
 			m_overlay = overlay;
-			// A null settings only avoids the throw here; the next line still dereferences it.
+			// A null settings leaves rejection off and the scanner on its default settings.
 			m_codeRejectionEnabled = settings != null && settings.CodeRejectionEnabled;
 
-            settings.BarcodeScannerSettings.SetRestrictedScanArea( settings.ActiveScanningAreaLandscape.ToRectangleF(), settings.ScanningHotSpot.ToPointF(), true);
+            settings?.BarcodeScannerSettings.SetRestrictedScanArea( settings.ActiveScanningAreaLandscape.ToRectangleF(), settings.ScanningHotSpot.ToPointF(), true);
 			scanner = new Scanner(this, (int)mediaType.stride, mediaType.createImageDescription(),
-				settings.BarcodeScannerSettings);
+				settings?.BarcodeScannerSettings);
 			scanner.onNewlyRecognized += scanner_onNewlyRecognized;
 
 			m_items = new ObservableCollection<iCodeItem>();
