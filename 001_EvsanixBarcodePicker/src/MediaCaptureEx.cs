@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using Windows.Media.Capture;
 using Windows.Foundation.Collections;
 using Windows.Media.Devices;
-using System.Linq;
 using VideoInputRT.Interop;
 using Evsanix.Recognition;
 

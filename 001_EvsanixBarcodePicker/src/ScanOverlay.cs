@@ -420,7 +420,7 @@ namespace Evsanix.BarcodePicker {
             }
         }
         
-        public static DependencyProperty LaserColorProperty = DependencyProperty.Register("LaserColor", typeof(Color), typeof(ScanOverlay), new PropertyMetadata(Color.FromArgb(255, 0, 238, 255)));
+        public static DependencyProperty LaserColorProperty = DependencyProperty.Register("LaserColor", typeof(Color), typeof(ScanOverlay), new PropertyMetadata(LaserLine.kDefaultColor));
 
         public Color LaserColor {
             get {return (Color)GetValue(LaserColorProperty); }

@@ -26,9 +26,14 @@ namespace Evsanix.BarcodePicker.UI
         private const double kLogoXOffset = 10;
 
         /// <summary>
+        /// The tint a laser starts with, also the overlay's default LaserColor.
+        /// </summary>
+        internal static readonly Color kDefaultColor = Color.FromArgb(255, 0, 238, 255);
+
+        /// <summary>
         /// Initial laser tint. The Color setter compares against this to drop stale mask loads.
         /// </summary>
-        Color m_color = Color.FromArgb(255, 0, 238, 255);
+        Color m_color = kDefaultColor;
         private object m_mutex = new object();
 
         /// <summary>
