@@ -2,8 +2,6 @@ using Evsanix.BarcodePicker.Camera;
 #if WINDOWS_UWP
 using Evsanix.Recognition.Internal;
 #endif
-#if !WINDOWS_UWP
-#endif
 using Windows.Foundation;
 using Windows.Graphics.Display;
 using Windows.UI.Core;
