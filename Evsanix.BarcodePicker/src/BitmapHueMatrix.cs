@@ -94,9 +94,9 @@ namespace Evsanix.BarcodePicker
             float fNormalizationFactor = 1.0f / 255.0f;
             for (int i = 0; i < length; i += 4)
             {
-                byte R = buff[i + 0];
+                byte B = buff[i + 0];
                 byte G = buff[i + 1];
-                byte B = buff[i + 2];
+                byte R = buff[i + 2];
                 byte A = buff[i + 3];
 
                 // Scales the result by alpha, so A = 128 roughly halves each channel and A = 0
@@ -104,13 +104,13 @@ namespace Evsanix.BarcodePicker
                 float A_coeff = fNormalizationFactor * A;
 
                 // multiply RGB with hue rotation matrix to obtain new RGB values
-                byte tR = clamp((R * matrix[0, 0] + G * matrix[0, 1] + B * matrix[0, 2]) * A_coeff);
-                byte tG = clamp((R * matrix[1, 0] + G * matrix[1, 1] + B * matrix[1, 2]) * A_coeff);
-                byte tB = clamp((R * matrix[2, 0] + G * matrix[2, 1] + B * matrix[2, 2]) * A_coeff);
+                byte tB = clamp((B * matrix[0, 0] + G * matrix[0, 1] + R * matrix[0, 2]) * A_coeff);
+                byte tG = clamp((B * matrix[1, 0] + G * matrix[1, 1] + R * matrix[1, 2]) * A_coeff);
+                byte tR = clamp((B * matrix[2, 0] + G * matrix[2, 1] + R * matrix[2, 2]) * A_coeff);
 
-                buff[i + 0] = tR;
+                buff[i + 0] = tB;
                 buff[i + 1] = tG;
-                buff[i + 2] = tB;
+                buff[i + 2] = tR;
             }
         }
     }

@@ -22,7 +22,7 @@ namespace Evsanix.Recognition
 
         private readonly Object syncRoot = new Object();
 
-        private FrameSequence m_seqence;
+        private FrameSequence m_sequence;
 
         public Recognizer(iRecognizerClient client, BarcodeScannerSettings initialSettings)
         {
@@ -84,18 +84,18 @@ namespace Evsanix.Recognition
                 endScanning();
 
                 m_scanner.Session.Clear();
-                m_seqence = m_context.StartFrameSequence();
+                m_sequence = m_context.StartFrameSequence();
             }
         }
 
         public void processFrame(ImageDescription description, byte[] data)
         {
             lock (syncRoot) {
-                if (m_seqence == null) {
+                if (m_sequence == null) {
                     throw new System.Exception("You must call beginScanning before processing frames.");
                 }
                 applyPendingSettings();
-                m_seqence.ProcessFrame(description, data);
+                m_sequence.ProcessFrame(description, data);
 
                 raiseEvents();
             }
@@ -115,11 +115,11 @@ namespace Evsanix.Recognition
         public void processFrame(ImageDescription description, IntPtr data)
         {
             lock (syncRoot) {
-                if (m_seqence == null) {
+                if (m_sequence == null) {
                     throw new System.Exception("You must call beginScanning before processing frames.");
                 }
                 applyPendingSettings();
-                m_seqence.ProcessFrame(description, data);
+                m_sequence.ProcessFrame(description, data);
 
                 raiseEvents();
             }
@@ -151,9 +151,9 @@ namespace Evsanix.Recognition
         public void endScanning()
         {
             lock (syncRoot) {
-                if (m_seqence != null) {
-                    m_seqence.Dispose();
-                    m_seqence = null;
+                if (m_sequence != null) {
+                    m_sequence.Dispose();
+                    m_sequence = null;
                 }
             }
         }

@@ -19,7 +19,7 @@ namespace Evsanix.Recognition
         /// </summary>
         [DllImport("RecognitionNative", ExactSpelling = true, PreserveSig = false)]
         static extern void ReadFrameToBitmap(int height,
-            IntPtr frameDate, int sourceStride,
+            IntPtr frameData, int sourceStride,
             byte[] dest, int destStride);
 
         private readonly ImageDescription m_imageFormat;

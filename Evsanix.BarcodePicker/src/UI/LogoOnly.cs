@@ -45,15 +45,14 @@ namespace Evsanix.BarcodePicker.UI
             resultRect.Intersect(new Rect(0.05, 0.05, 0.9, 0.9));
             Size size = PreviewSize;
 
-            // Despite the name, this point is the clamped area's bottom-right corner, where the
-            // logo is anchored.
-            Point topLeft = new Point(resultRect.Right * size.Width, resultRect.Bottom * size.Height);
+            // The clamped area's bottom-right corner, where the logo is anchored.
+            Point bottomRight = new Point(resultRect.Right * size.Width, resultRect.Bottom * size.Height);
 
             Size logoSize = m_logo.LogoSize;
 
             // Right edge 15 pixels inside the corner, vertically centred on the bottom edge.
-            Canvas.SetLeft(m_logo, topLeft.X - logoSize.Width - 15);
-            Canvas.SetTop(m_logo, topLeft.Y - logoSize.Height * 0.5);
+            Canvas.SetLeft(m_logo, bottomRight.X - logoSize.Width - 15);
+            Canvas.SetTop(m_logo, bottomRight.Y - logoSize.Height * 0.5);
         }
     }
 }

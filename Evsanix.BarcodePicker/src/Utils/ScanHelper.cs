@@ -116,7 +116,7 @@ namespace Evsanix.BarcodePicker.Utils
 			{
 				return true;
 			}
-			Logger.warning("Invalud media type {0}, expected {1}",
+			Logger.warning("Invalid media type {0}, expected {1}",
 				InteropUtils.toString(MT),
 				m_mediaType.ToString());
 			return false;

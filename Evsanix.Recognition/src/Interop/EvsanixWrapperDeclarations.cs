@@ -19,17 +19,17 @@ namespace Evsanix.Recognition.Interop
       /// </summary>
       [DllImport ("RecognitionNative", EntryPoint="sc_barcode_scanner_session_get_newly_recognized_codes", ExactSpelling = true, CallingConvention = CallingConvention.Cdecl)]
       private static extern ScBarcodeArray
-      sc_barcode_scanner_session_get_newly_recognized_codes(ScBarcodeScannerSession context)
+      sc_barcode_scanner_session_get_newly_recognized_codes(ScBarcodeScannerSession session)
       ;
   
       [DllImport ("RecognitionNative", EntryPoint="sc_barcode_scanner_session_get_newly_localized_codes", ExactSpelling = true, CallingConvention = CallingConvention.Cdecl)]
       private static extern ScBarcodeArray
-      sc_barcode_scanner_session_get_newly_localized_codes(ScBarcodeScannerSession context)
+      sc_barcode_scanner_session_get_newly_localized_codes(ScBarcodeScannerSession session)
       ;
   
       [DllImport ("RecognitionNative", EntryPoint="sc_barcode_scanner_session_get_all_recognized_codes", ExactSpelling = true, CallingConvention = CallingConvention.Cdecl)]
       private static extern ScBarcodeArray
-      sc_barcode_scanner_session_get_all_recognized_codes(ScBarcodeScannerSession context)
+      sc_barcode_scanner_session_get_all_recognized_codes(ScBarcodeScannerSession session)
       ;
   
       [DllImport ("RecognitionNative", EntryPoint="sc_barcode_scanner_session_retain", ExactSpelling = true, CallingConvention = CallingConvention.Cdecl)]
@@ -94,7 +94,7 @@ namespace Evsanix.Recognition.Interop
           sc_barcode_scanner_session_clear(this);
       }
       public
-      uint getLastProcesssedFrameId() {
+      uint getLastProcessedFrameId() {
           return sc_barcode_scanner_session_get_last_processed_frame_id(this);
       }
       

@@ -90,17 +90,17 @@ namespace Evsanix.Recognition.Main
     private TransformationData SpDataToTransformationData(SpTransformationData result)
     {
         SpData spType = SpData.Empty;
-        SpData spStringtValue = SpData.Empty;
+        SpData spStringValue = SpData.Empty;
         SpData spRawValue = SpData.Empty;
         // All three values are released in finally, even if reading one of them throws.
         try
         {
             spType = SpTransformationData.GetType(result);
-            spStringtValue = SpTransformationData.GetStringValue(result);
+            spStringValue = SpTransformationData.GetStringValue(result);
             spRawValue = SpTransformationData.GetByteValue(result);
 
             var type = spType.GetString();
-            var data = spStringtValue.GetString();
+            var data = spStringValue.GetString();
 
             var rawData = spRawValue.GetData();
 
@@ -109,7 +109,7 @@ namespace Evsanix.Recognition.Main
         finally
         {
             SpData.Release(spType);
-            SpData.Release(spStringtValue);
+            SpData.Release(spStringValue);
             SpData.Release(spRawValue);
         }
     }
