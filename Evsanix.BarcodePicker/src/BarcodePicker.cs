@@ -268,7 +268,6 @@ namespace Evsanix.BarcodePicker
 				+ ", " + captureElement.ActualHeight);
 			Logger.info("picker size:" + ActualWidth + ", " + ActualHeight);
 			int angle = orientation.toDegrees();
-			int rotation = angle;
 
 			// We need to update the viewfinder orientation before we
 			// get the new size therefore this needs to be run in the GUI
@@ -288,7 +287,7 @@ namespace Evsanix.BarcodePicker
 			// Set the new capture rotation if there is capture
 			if(m_mediaCaptureInit.Capture != null)
 			{
-				await m_mediaCaptureInit.SetVideoRotationAsync(rotation);
+				await m_mediaCaptureInit.SetVideoRotationAsync(angle);
 			}
 			// Set the new capture element and chain-up code locations
 			// If there is capture and a media type is set
@@ -310,7 +309,7 @@ namespace Evsanix.BarcodePicker
 					ImageToScreenTransform.CalculateImageToScreenTransform(
 						elementSize,
 						sourceSize,
-						landscapeElementSize, (uint)rotation,
+						landscapeElementSize, (uint)angle,
 						reverseCamera);
 
 				BarcodeScannerSettings adjustedSettings =
@@ -656,14 +655,12 @@ namespace Evsanix.BarcodePicker
 
 			// The scale centre is half the element size, so the mirror flips in place instead of
 			// moving the preview out of view.
-			double centerX = elementSize.Width;
-			double centerY = elementSize.Height;
 			captureElement.RenderTransform = new ScaleTransform()
 			{
 				ScaleX = horizontalMirroring,
 				ScaleY = verticalMirroring,
-				CenterX = centerX * 0.50,
-				CenterY = centerY * 0.50,
+				CenterX = elementSize.Width * 0.50,
+				CenterY = elementSize.Height * 0.50,
 			};
 		}
 

@@ -107,9 +107,8 @@ namespace Evsanix.BarcodePicker
             Failed += handler;
             try
             {
-                Task<Boolean> failed = tcsFailed.Task;
                 Task completed = await Task.WhenAny(asyncFunc().AsTask(), tcsFailed.Task);
-                if (completed == failed)
+                if (completed == tcsFailed.Task)
                     return false;
                 return true; // operation SUCCEEDED
             }

@@ -277,8 +277,7 @@ namespace Evsanix.BarcodePicker {
                 m_guiStyle = value;
                 if (m_activeViewFinder != null)
                     m_activeViewFinder.Visibility = Visibility.Collapsed;
-                var vf = m_viewFinders.First(x => x.GuiStyle == m_guiStyle);
-                m_activeViewFinder = vf;
+                m_activeViewFinder = m_viewFinders.First(x => x.GuiStyle == m_guiStyle);
                 m_activeViewFinder.Visibility = Visibility.Visible;
             }
         }

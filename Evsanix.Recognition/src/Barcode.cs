@@ -77,9 +77,8 @@ namespace Evsanix.Recognition
                 return name + ": empty value";
             }
 
-            string s = Data;
             // The length shown counts characters of the decoded string, not raw bytes.
-            return String.Format("{0}: {1} bytes, \"{2}\"", name, Data.Length, s);
+            return String.Format("{0}: {1} bytes, \"{2}\"", name, Data.Length, Data);
         }
     }
 }

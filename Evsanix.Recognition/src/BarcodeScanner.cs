@@ -42,7 +42,7 @@ namespace Evsanix.Recognition
         {
             m_scanner = ScBarcodeScanner.create (context.context, settings.settings);
             // One session per scanner, wrapped once and returned by every Session read.
-            m_session = new BarcodeScannerSession ((ScBarcodeScannerSession)scanner.getSession());
+            m_session = new BarcodeScannerSession (scanner.getSession());
         }
 
         public void ApplySettings(BarcodeScannerSettings settings)

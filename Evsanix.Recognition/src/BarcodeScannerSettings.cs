@@ -11,7 +11,7 @@ namespace Evsanix.Recognition
     /// </summary>
     public class BarcodeScannerSettings : IDisposable
     {
-        private Evsanix.Recognition.Interop.SmartPtr<Evsanix.Recognition.Interop.ScBarcodeScannerSettings> m_settings;
+        private SmartPtr<ScBarcodeScannerSettings> m_settings;
         private Dictionary<BarcodeSymbology, SymbologySettings> m_symbologies;
         private bool m_disposed;
 

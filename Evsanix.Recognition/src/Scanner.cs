@@ -137,7 +137,7 @@ namespace Evsanix.Recognition
                     recognitionDone = false;
                     m_imageData = frameData;
                     m_bytesPerRow = bytesPerRow == 0 ? (int)m_imageFormat.GetStride() : bytesPerRow;
-                    Task.Run((Action)this.recognizeFrame);
+                    Task.Run(this.recognizeFrame);
                 }
             }
         }

@@ -65,15 +65,14 @@ namespace Evsanix.BarcodePicker.Camera
 
         private async Task focusTimerProc(System.Threading.CancellationToken cancelToken)
         {
-            var self = this;
             // Camera focus calls here must run on the UI thread; anything else throws.
             if (!@global.isOnGuiThread())
                 throw new Exception("The AF should run on the GUI thread.");
 
-            var fc = self.m_controller.FocusControl;
+            var fc = this.m_controller.FocusControl;
             // Each tick either triggers one manual focus and returns, or falls through to the
             // continuous-preset path after a failure.
-            if (self.m_method == eFocusMethod.PeriodicManual)
+            if (this.m_method == eFocusMethod.PeriodicManual)
             {
                 // Do manual AF - we may not have continuous AF modes supported
                 try
@@ -88,15 +87,15 @@ namespace Evsanix.BarcodePicker.Camera
                 }
 
                 // The method failed: we stop manual AF and try an auto AF mode.
-                self.m_method = eFocusMethod.ContinuousAF;
+                this.m_method = eFocusMethod.ContinuousAF;
                 // Stopping the timer ends periodic triggering, so this continuous preset attempt
                 // runs once rather than every tick.
-                self.m_timer.Stop();
+                this.m_timer.Stop();
             }
 
-            if (self.m_method == eFocusMethod.ContinuousAF)
+            if (this.m_method == eFocusMethod.ContinuousAF)
             {
-                if (!self.bestPreset.HasValue)
+                if (!this.bestPreset.HasValue)
                 {
                     HashSet<FocusPreset> avail;
                     try
@@ -105,7 +104,7 @@ namespace Evsanix.BarcodePicker.Camera
                     }
                     catch (Exception)
                     {
-                        self.m_method = eFocusMethod.NoneWorked;
+                        this.m_method = eFocusMethod.NoneWorked;
                         Recognition.Logger.warning("Focus failed: no suitable AF method found");
                         return;
                     }
@@ -115,16 +114,16 @@ namespace Evsanix.BarcodePicker.Camera
                     {
                         if (avail.Contains(pref))
                         {
-                            self.bestPreset = pref;
+                            this.bestPreset = pref;
                             break;
                         }
                     }
 
                     // No preferred preset is supported, so focusing gives up for good; later ticks
                     // find NoneWorked and do nothing.
-                    if (!self.bestPreset.HasValue)
+                    if (!this.bestPreset.HasValue)
                     {
-                        self.m_method = eFocusMethod.NoneWorked;
+                        this.m_method = eFocusMethod.NoneWorked;
                         Recognition.Logger.warning("Focus failed: no suitable AF method found");
                         return;
                     }
@@ -132,11 +131,11 @@ namespace Evsanix.BarcodePicker.Camera
 
                 // The preset is only set when it differs, so a camera already in the best preset
                 // needs no call.
-                if (fc.Preset != self.bestPreset.Value)
+                if (fc.Preset != this.bestPreset.Value)
                 {
                     try
                     {
-                        await fc.SetPresetAsync(self.bestPreset.Value, false);
+                        await fc.SetPresetAsync(this.bestPreset.Value, false);
 
                         return;
                     }
@@ -147,7 +146,7 @@ namespace Evsanix.BarcodePicker.Camera
 
                     // Reached only when SetPresetAsync threw; NoneWorked makes every later tick a
                     // no-op.
-                    self.m_method = eFocusMethod.NoneWorked;
+                    this.m_method = eFocusMethod.NoneWorked;
                 }
             }
         }

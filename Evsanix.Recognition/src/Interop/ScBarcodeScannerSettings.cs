@@ -301,9 +301,9 @@ namespace Evsanix.Recognition.Interop
 		public static SmartPtr<ScBarcodeScannerSettings> createFromJson(string jsonString)
 		{
 			var error = new ScError();
-			var smartPtr = sc_barcode_scanner_settings_new_from_json(StringMarshaler.utf8(jsonString), ref error);
+			var settings = sc_barcode_scanner_settings_new_from_json(StringMarshaler.utf8(jsonString), ref error);
 			// An empty handle is the only sign of failure; error is read only in this branch.
-			if (smartPtr.isEmpty)
+			if (settings.isEmpty)
 			{
 				var msg = "error: " + error.getMessage();
 				error.free();
@@ -311,7 +311,7 @@ namespace Evsanix.Recognition.Interop
 			}
 			// The object comes from a constructor call on the native side, so no extra retain is
 			// done here.
-			return new SmartPtr<ScBarcodeScannerSettings>(smartPtr, false);
+			return new SmartPtr<ScBarcodeScannerSettings>(settings, false);
 		}
 
 		internal CameraFocusMode getCameraFocusMode()
