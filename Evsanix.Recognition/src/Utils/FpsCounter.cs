@@ -1,3 +1,4 @@
+using System;
 using System.Diagnostics;
 
 namespace Evsanix.Recognition.Utils
@@ -63,7 +64,7 @@ namespace Evsanix.Recognition.Utils
 
             // For example, 16 intervals of 333,333 ticks give 0.0333 s, about 30 fps. Integer
             // division drops the remainder first.
-            var avg = total / m_count / 10000000.0; // avg frame time in seconds
+            var avg = total / m_count / (double)TimeSpan.TicksPerSecond; // avg frame time in seconds
             return 1 / avg;
         }
     }
