@@ -4,7 +4,7 @@ using Windows.Media.Capture;
 namespace Evsanix.BarcodePicker
 {
 	/// <summary>
-	/// Contains information about error that occured in <see cref="BarcodePicker"/> during its lifetime.
+	/// Contains information about error that occurred in <see cref="BarcodePicker"/> during its lifetime.
 	/// </summary>
 	public sealed class PickerFailedEventArgs
 	{

@@ -227,12 +227,12 @@ namespace Evsanix.BarcodePicker
 								complete(m_awStop);
 								break;
 
-							// 0x2: startup succeded, but another shutdown is pending
+							// 0x2: startup succeeded, but another shutdown is pending
 							case 0x2:
 								complete(m_awStart);
 								break;
 
-							// 0x3: startup succeded
+							// 0x3: startup succeeded
 							case 0x3:
 								complete(m_awStart);
 								cancel  (m_awStop);

@@ -74,7 +74,7 @@ namespace Evsanix.BarcodePicker
         Never = 0,
 
         /// <summary>
-        /// Show camera swith widget only for devices that are identified as tablets.
+        /// Show camera switch widget only for devices that are identified as tablets.
         /// </summary>
         OnTablets = 1,
 

@@ -22,7 +22,7 @@ namespace Evsanix.BarcodePicker {
     /// ScanOverlay - contains all the point of interest for scanning.
     /// </summary>
     public class ScanOverlay: Windows.UI.Xaml.Controls.Panel, INotifyPropertyChanged {
-        #region Dependancy properties
+        #region Dependency properties
 
         public static readonly DependencyProperty TorchButtonStyleProperty =
             DependencyProperty.Register("TorchButtonStyle", typeof (Style), typeof (ScanOverlay),

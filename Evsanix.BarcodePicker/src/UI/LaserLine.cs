@@ -133,7 +133,7 @@ namespace Evsanix.BarcodePicker.UI
         }
 
         /// <summary>
-        /// setFrameVisible hideles/unhideles the small highlight which indicates that camera is
+        /// setFrameVisible hides/unhides the small highlight which indicates that camera is
         /// attempting to scan something. 
         /// </summary>
         /// <param name="value"></param>

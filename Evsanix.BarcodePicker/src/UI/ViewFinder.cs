@@ -200,7 +200,7 @@ namespace Evsanix.BarcodePicker.UI
 
         /// <summary>
         /// This method simply takes the current scanning rect center point and transforms its size
-        /// according to portrait/landscape mode. Then updates the geometry to fir the new size.
+        /// according to portrait/landscape mode. Then updates the geometry to fit the new size.
         /// </summary>
         internal void updateRelativeSizeAndGeometry()
         {
